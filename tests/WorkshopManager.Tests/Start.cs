@@ -1,0 +1,28 @@
+using System.IO;
+using System.Windows.Forms;
+using WorkshopManager;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts Form1 as the program does, from a settings.ini written beside the test's exe.
+static class Start
+{
+    public static string Folder(string name)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "workshopmanager-tests", name);
+        if (Directory.Exists(dir))
+        {
+            Directory.Delete(dir, true);
+        }
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    public static Form1 Form(string startPage, string libraryPath, string modpath)
+    {
+        File.WriteAllText(Path.Combine(Application.StartupPath, "settings.ini"), "[settings]\nlibraryPath=" + libraryPath +
+            "\nsourcemodPath=" + libraryPath + "\nmodpath=" + modpath + "\nstartPage=" + startPage + "\n");
+        return new Form1();
+    }
+
+}

@@ -33,6 +33,14 @@ namespace WorkshopManager
             webControl2.Source = new Uri(IniReadValue("settings", "startPage", settingsPath));
         }
 
+        private void webControl2_DocumentReady(object sender, EventArgs e)
+        {
+            if (searchLayout && webControl2.Source.AbsolutePath.EndsWith("/maps"))
+            {
+                steamLayout.generateContent(webControl2.HTML, webControl2.Source.ToString());
+            }
+        }
+
         public string IniReadValue(string Section, string Key, string path)
         {
             if (!File.Exists(path))

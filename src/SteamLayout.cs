@@ -214,11 +214,11 @@ namespace WorkshopManager
 
             doc = doc.Replace("%browseOption_url_toprated%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=all").Replace("%browseOption_url_mostrecent%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=id").Replace("%dayselect_option_0_url%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=today").Replace("%dayselect_option_1_url%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week").Replace("%workshopBrowseRow%", workshopBrowseRowCombined).Replace("%workshopBrowsePagingControls%", getWorkshopBrowsePagingControls_String).Replace("%workshopBrowsePagingInfo%", "Showing 1-" + matches04.Count + " of " + (getWorkshopBrowsePagingControls_Int_LastPage * 20) + " entries");
 
-            f.webControl2.Source = new Uri(doc);
-
             StreamWriter writer = new StreamWriter(Application.StartupPath + @"\appcache\httpcache\workshopItemList_filled.html");
             writer.Write(doc);
             writer.Close();
+
+            f.webControl2.Source = new Uri(Application.StartupPath + @"\appcache\httpcache\workshopItemList_filled.html");
         }
     }
 }

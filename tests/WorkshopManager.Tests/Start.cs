@@ -1,4 +1,7 @@
+using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using WorkshopManager;
 
@@ -25,4 +28,14 @@ static class Start
         return new Form1();
     }
 
+
+    public static void WaitFor(Func<bool> done)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        while (!done() && watch.Elapsed.TotalSeconds < 30)
+        {
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+    }
 }

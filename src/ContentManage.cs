@@ -119,17 +119,14 @@ namespace WorkshopManager
                     string[] dirs = Directory.GetDirectories(directory);
                     foreach (string dir in dirs)
                     {
-                        string dirname = dir.Replace(Path.GetDirectoryName(dir) + Path.DirectorySeparatorChar, "");
-                        foreach (string folder in folders)
+                        string dirname = Path.GetFileName(dir);
+                        if (Array.IndexOf(folders, dirname) >= 0)
                         {
-                            if (folder == dirname)
-                            {
-                                copyContent(dir, f.libraryPath + "\\" + modpath + "\\" + folder);
-                            }
-                            else
-                            {
-                                findContent(dir, filename, modpath);
-                            }
+                            copyContent(dir, f.libraryPath + "\\" + modpath + "\\" + dirname);
+                        }
+                        else
+                        {
+                            findContent(dir, filename, modpath);
                         }
                     }
                 }

@@ -46,6 +46,7 @@ namespace WorkshopManager
             this.webControl2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.webControl2.Name = "webControl2";
             this.webControl2.DocumentReady += new System.EventHandler(this.webControl2_DocumentReady);
+            this.webControl2.Download += new System.EventHandler<Awesomium.Windows.Forms.DownloadEventArgs>(this.webControl2_Download);
             // 
             // dataGridView1
             // 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Windows.Forms;
 using IniParser;
 using IniParser.Model;
@@ -39,6 +40,16 @@ namespace WorkshopManager
             {
                 steamLayout.generateContent(webControl2.HTML, webControl2.Source.ToString());
             }
+        }
+
+        private void webControl2_Download(object sender, Awesomium.Windows.Forms.DownloadEventArgs e)
+        {
+            downloads = e;
+            downloadGrid.NewStatus_DownloadGrid(e.FileName, modpath, e.Url);
+            Directory.CreateDirectory(Application.StartupPath + "\\packages");
+            WebClient client = new WebClient();
+            client.DownloadFileCompleted += (s, args) => contentManage.unpackFile(e.FileName, modpath);
+            client.DownloadFileAsync(new Uri(e.Url), Application.StartupPath + "\\packages\\" + e.FileName);
         }
 
         public string IniReadValue(string Section, string Key, string path)

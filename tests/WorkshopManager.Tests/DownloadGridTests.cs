@@ -9,11 +9,11 @@ public class DownloadGridTests
     public void DownloadListLoadsAtStart()
     {
         string dir = Start.Folder("list");
-        File.WriteAllText(Path.Combine(Application.StartupPath, "download.info"),
+        string downloadInfo =
             "[0]\nstatus=Download complete\nname=de_dust.zip\npath=Counter-Strike Source\\cstrike\nurl=http://example.test/de_dust.zip\n" +
-            "[1]\nstatus=Downloading\nname=cs_office.rar\npath=Counter-Strike Source\\cstrike\nurl=http://example.test/cs_office.rar\n");
+            "[1]\nstatus=Downloading\nname=cs_office.rar\npath=Counter-Strike Source\\cstrike\nurl=http://example.test/cs_office.rar\n";
 
-        using (Form1 f = Start.Form(new System.Uri(dir + "/none.html").AbsoluteUri, dir, "cstrike"))
+        using (Form1 f = Start.Form(new System.Uri(dir + "/none.html").AbsoluteUri, dir, "cstrike", downloadInfo))
         {
             Assert.Equal(2, f.dataGridView1.Rows.Count);
             Assert.Equal("de_dust", f.dataGridView1.Rows[0].Cells[0].Value);

@@ -21,11 +21,18 @@ static class Start
         return dir;
     }
 
-    public static Form1 Form(string startPage, string libraryPath, string modpath)
+    public static Form1 Form(string startPage, string libraryPath, string modpath, string downloadInfo = "")
     {
+        File.WriteAllText(Path.Combine(Application.StartupPath, "download.info"), downloadInfo);
+        if (Directory.Exists(Path.Combine(Application.StartupPath, "packages")))
+        {
+            Directory.Delete(Path.Combine(Application.StartupPath, "packages"), true);
+        }
         File.WriteAllText(Path.Combine(Application.StartupPath, "settings.ini"), "[settings]\nlibraryPath=" + libraryPath +
             "\nsourcemodPath=" + libraryPath + "\nmodpath=" + modpath + "\nstartPage=" + startPage + "\n");
-        return new Form1();
+        Form1 f = new Form1();
+        f.Show();
+        return f;
     }
 
 

@@ -35,7 +35,6 @@ static class Start
         return f;
     }
 
-
     public static void WaitFor(Func<bool> done)
     {
         Stopwatch watch = Stopwatch.StartNew();

@@ -108,7 +108,7 @@ namespace WorkshopManager
             }
             foreach (Match item in matches04)
             {
-                string getRating = Regex.Match(item.ToString(), @"\<em class="".+"">(.)\.?\d?\d?</em>", RegexOptions.IgnoreCase).Groups[1].ToString().Replace("?", "not-yet.png").Replace("1", "1-star.png").Replace("2", "1-star.png").Replace("3", "2-star.png").Replace("4", "2-star.png").Replace("5", "3-star.png").Replace("6", "3-star.png").Replace("7", "4-star.png").Replace("8", "4-star.png").Replace("9", "5-star.png").Replace("10", "5-star.png");
+                string getRating = Regex.Match(item.ToString(), @"\<em class="".+"">(10|.)\.?\d?\d?</em>", RegexOptions.IgnoreCase).Groups[1].ToString().Replace("10", "9").Replace("?", "not-yet.png").Replace("1", "1-star.png").Replace("2", "1-star.png").Replace("3", "2-star.png").Replace("4", "2-star.png").Replace("5", "3-star.png").Replace("6", "3-star.png").Replace("7", "4-star.png").Replace("8", "4-star.png").Replace("9", "5-star.png");
                 Array.Resize(ref workshopFileRatings, workshopFileRatings.Length + 1);
                 workshopFileRatings[workshopFileRatings.Length - 1] = getRating;
             }
@@ -151,6 +151,10 @@ namespace WorkshopManager
             string workshopItemRow = "";
             string workshopBrowseRowCombined = "";
 
+            Array.Resize(ref workshopItemPreviewImages, workshopItemUrlLinks.Length);
+            Array.Resize(ref workshopFileRatings, workshopItemUrlLinks.Length);
+            Array.Resize(ref workshopItemAuthorUrlLinks, workshopItemUrlLinks.Length);
+            Array.Resize(ref workshopItemAuthorNames, workshopItemUrlLinks.Length);
             for (int i = 1; i <= workshopItemUrlLinks.Length; i++)
             {
                 workshopItemTemporary = workshopItem.Replace("%workshopItemUrlLink%", workshopItemUrlLinks[i - 1]).Replace("%workshopItemPreviewImage%", workshopItemPreviewImages[i - 1]).Replace("%fileRating%", workshopFileRatings[i - 1]).Replace("%workshopItemTitle%", workshopItemTitles[i - 1]).Replace("%workshopItemAuthorUrlLink%", workshopItemAuthorUrlLinks[i - 1]).Replace("%workshopItemAuthorName%", workshopItemAuthorNames[i - 1]);
@@ -160,34 +164,35 @@ namespace WorkshopManager
                     case 1:
                     case 4:
                     case 7:
-                    case 11:
-                    case 14:
-                    case 17:
-                    case 20:
+                    case 10:
+                    case 13:
+                    case 16:
+                    case 19:
                         workshopItemTemporary = workshopItemTemporary.Replace("%workshopItemPosition%", "left");
                         workshopItemRow = workshopItemTemporary;
                         break;
                     case 2:
                     case 5:
                     case 8:
-                    case 12:
-                    case 15:
-                    case 18:
+                    case 11:
+                    case 14:
+                    case 17:
+                    case 20:
                         workshopItemTemporary = workshopItemTemporary.Replace("%workshopItemPosition%", "middle");
                         workshopItemRow += workshopItemTemporary;
                         break;
                     case 3:
                     case 6:
                     case 9:
-                    case 13:
-                    case 16:
-                    case 19:
+                    case 12:
+                    case 15:
+                    case 18:
                         workshopItemTemporary = workshopItemTemporary.Replace("%workshopItemPosition%", "right");
                         workshopItemRow += workshopItemTemporary;
                         break;
                 }
 
-                if (i == workshopItemUrlLinks.Length || i == 3 || i == 6 || i == 9 || i == 13 || i == 16 || i == 19)
+                if (i == workshopItemUrlLinks.Length || i == 3 || i == 6 || i == 9 || i == 12 || i == 15 || i == 18)
                 {
                     workshopBrowseRowCombined += workshopBrowseRow.Replace("%workshopItem%", workshopItemRow);
                 }

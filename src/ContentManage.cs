@@ -89,7 +89,7 @@ namespace WorkshopManager
                 f.PrineLin.BalloonTipIcon = ToolTipIcon.Error;
                 f.PrineLin.BalloonTipTitle = filename;
                 f.PrineLin.ShowBalloonTip(5000);
-                d.UpdateStatus_DownloadGrid("Requires user intervention", f.downloads.Url);
+                f.Invoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Requires user intervention", f.downloads.Url });
             }
             else
             {
@@ -100,19 +100,19 @@ namespace WorkshopManager
                     {
                         if (Path.GetFileName(file) == "gameinfo.txt")
                         {
-                            copyContent(directory, f.sourcemodPath + "\\" + Path.GetFileName(Path.GetDirectoryName(directory)));
+                            copyContent(directory, f.sourcemodPath + "\\" + Path.GetFileName(directory));
                             break;
                         }
                         foreach (string extension in extensions)
                         {
-                            if (extension == Path.GetFileName(file).Substring(Path.GetFileName(file).LastIndexOf(".")))
+                            if (extension == Path.GetExtension(file))
                             {
                                 copyContent(directory, f.libraryPath + "\\" + modpath + "\\maps");
                             }
                         }
                     }
                 }
-                catch (Exception) { }
+                catch (Exception) { f.Invoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Failed to install", f.downloads.Url }); }
 
                 try
                 {
@@ -130,7 +130,7 @@ namespace WorkshopManager
                         }
                     }
                 }
-                catch (Exception) { }
+                catch (Exception) { f.Invoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Failed to install", f.downloads.Url }); }
             }
         }
 
@@ -151,7 +151,7 @@ namespace WorkshopManager
                 {
                     Directory.CreateDirectory(toDir);
                 }
-                File.Copy(file, toDir + "\\" + Path.GetFileName(file));
+                File.Copy(file, toDir + "\\" + Path.GetFileName(file), true);
             }
         }
 

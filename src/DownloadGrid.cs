@@ -42,7 +42,7 @@ namespace WorkshopManager
 
         public void UpdateStatus_DownloadGrid(string status, string url)
         {
-            for (int y = 0; y < f.dataGridView1.Rows.Count; y++)
+            for (int y = f.dataGridView1.Rows.Count - 1; y >= 0; y--)
             {
                 if (object.Equals(f.dataGridView1.Rows[y].Cells[5].Value, url))
                 {

@@ -10,7 +10,7 @@ public class SteamLayoutTests
     static readonly string filledPath = Path.Combine(Application.StartupPath, "appcache", "httpcache", "workshopItemList_filled.html");
 
     // A maps list page as the site lays it out: ten items with title, preview, author and rating, then paging.
-    // The last item has no preview image.
+    // The last item has no preview image and no rating.
     static string MapsPage(string dir)
     {
         StringBuilder page = new StringBuilder("<div class=\"Paging\">\n<label>Page</label>\n<ul>\n<li class=\"CurrentPage\">1</li>\n" +
@@ -22,7 +22,7 @@ public class SteamLayoutTests
             page.Append("<tr>\n<td class=\"Preview\">\n" + (i < 10 ? "<a href=\"http://maps.test/maps/" + i + "\">\n<img class=\"PreviewImage\" src=\"http://maps.test/preview" + i + ".jpg\">\n</a>\n" : "") + "</td>\n" +
                 "<td>\n<h4>\n<a href=\"http://maps.test/maps/" + i + "\">de_map" + i + "</a>\n</h4>\n<span class=\"Category\">Map</span>\n" +
                 "<div class=\"Username\">\n<a href=\"http://maps.test/members/" + i + "\">author" + i + "</a>\n</div>\n" +
-                "<span class=\"Rating\"><em class=\"Score\">" + ratings[(i - 1) % 4] + "</em>/10</span>\n</td>\n</tr>\n");
+                (i < 10 ? "<span class=\"Rating\"><em class=\"Score\">" + ratings[(i - 1) % 4] + "</em>/10</span>\n" : "") + "</td>\n</tr>\n");
         }
         File.WriteAllText(Path.Combine(dir, "maps"), page.Append("</tbody>\n</table>\n").ToString());
         return new Uri(Path.Combine(dir, "maps")).AbsoluteUri;

@@ -112,7 +112,7 @@ namespace WorkshopManager
                         }
                     }
                 }
-                catch (Exception) { f.Invoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Failed to install", f.downloads.Url }); }
+                catch (Exception) { f.BeginInvoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Failed to install", f.downloads.Url }); }
 
                 try
                 {
@@ -130,7 +130,7 @@ namespace WorkshopManager
                         }
                     }
                 }
-                catch (Exception) { f.Invoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Failed to install", f.downloads.Url }); }
+                catch (Exception) { f.BeginInvoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Failed to install", f.downloads.Url }); }
             }
         }
 

@@ -70,10 +70,10 @@ namespace WorkshopManager
                     }
                     else
                     {
-                        f.PrineLin.BalloonTipText = "Failed to extract the file.";
-                        f.PrineLin.BalloonTipIcon = ToolTipIcon.Error;
-                        f.PrineLin.BalloonTipTitle = f.downloads.FileName;
-                        f.PrineLin.ShowBalloonTip(500);
+                        f.notifyIcon1.BalloonTipText = "Failed to extract the file.";
+                        f.notifyIcon1.BalloonTipIcon = ToolTipIcon.Error;
+                        f.notifyIcon1.BalloonTipTitle = f.downloads.FileName;
+                        f.notifyIcon1.ShowBalloonTip(500);
                         f.Invoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Failed to unpack", f.downloads.Url });
                     }
                 }
@@ -85,10 +85,10 @@ namespace WorkshopManager
         {
             if (modpath.Length == 0)
             {
-                f.PrineLin.BalloonTipText = "Modpath for this game not registered. Please install the file in manual mode.";
-                f.PrineLin.BalloonTipIcon = ToolTipIcon.Error;
-                f.PrineLin.BalloonTipTitle = filename;
-                f.PrineLin.ShowBalloonTip(5000);
+                f.notifyIcon1.BalloonTipText = "Modpath for this game not registered. Please install the file in manual mode.";
+                f.notifyIcon1.BalloonTipIcon = ToolTipIcon.Error;
+                f.notifyIcon1.BalloonTipTitle = filename;
+                f.notifyIcon1.ShowBalloonTip(5000);
                 f.Invoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Requires user intervention", f.downloads.Url });
             }
             else

@@ -37,7 +37,7 @@ namespace WorkshopManager
             this.columnFileName = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.columnPath = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.columnUrl = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.PrineLin = new System.Windows.Forms.NotifyIcon(this.components);
+            this.notifyIcon1 = new System.Windows.Forms.NotifyIcon(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).BeginInit();
             this.SuspendLayout();
             // 
@@ -69,11 +69,11 @@ namespace WorkshopManager
             this.columnPath.Visible = false;
             this.columnUrl.Visible = false;
             // 
-            // PrineLin
+            // notifyIcon1
             // 
-            this.PrineLin.Icon = System.Drawing.SystemIcons.Application;
-            this.PrineLin.Text = "WorkshopManager";
-            this.PrineLin.Visible = true;
+            this.notifyIcon1.Icon = System.Drawing.SystemIcons.Application;
+            this.notifyIcon1.Text = "WorkshopManager";
+            this.notifyIcon1.Visible = true;
             // 
             // Form1
             // 
@@ -97,6 +97,6 @@ namespace WorkshopManager
         private System.Windows.Forms.DataGridViewTextBoxColumn columnFileName;
         private System.Windows.Forms.DataGridViewTextBoxColumn columnPath;
         private System.Windows.Forms.DataGridViewTextBoxColumn columnUrl;
-        public System.Windows.Forms.NotifyIcon PrineLin;
+        public System.Windows.Forms.NotifyIcon notifyIcon1;
     }
 }

@@ -71,7 +71,7 @@ public class ContentManageTests
             Assert.Equal(status, f.dataGridView1.Rows[0].Cells[2].Value);
             Assert.Equal(status, f.IniReadValue("0", "status", System.Windows.Forms.Application.StartupPath + "\\download.info"));
             Assert.False(Directory.Exists(Path.Combine(dir, "library")));
-            f.PrineLin.Visible = false; // else Mono's finalizer of the tray icon throws at exit after a balloon notice
+            f.notifyIcon1.Visible = false; // else Mono's finalizer of the tray icon throws at exit after a balloon notice
         }
     }
 }

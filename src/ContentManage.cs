@@ -59,14 +59,14 @@ namespace WorkshopManager
                     {
                         prc.Close();
                     }
-                    string cbspPath = Application.StartupPath + "\\packages\\" + filename.Remove(filename.IndexOf("."));
-                    if (IsNotEmpty(cbspPath) && Directory.Exists(cbspPath))
+                    string unpackedPath = Application.StartupPath + "\\packages\\" + filename.Remove(filename.IndexOf("."));
+                    if (IsNotEmpty(unpackedPath) && Directory.Exists(unpackedPath))
                     {
                         if (!f.IsHandleCreated)
                         { f.CreateControl(); }
                         f.Invoke(new Switcher(this.d.UpdateStatus_DownloadGrid), new object[] { "Download complete", f.downloads.Url });
 
-                        findContent(cbspPath, filename, modpath);
+                        findContent(unpackedPath, filename, modpath);
                     }
                     else
                     {

@@ -48,26 +48,26 @@ namespace WorkshopManager
 
         public void generateContent(String htmlSource, String url)
         {
-            string url01 = Regex.Match(url, @"(http://\w+.gamebanana.com/maps).?", RegexOptions.IgnoreCase).Groups[1].ToString();
-            string url11 = Regex.Match(url, @"http://\w+.gamebanana.com/maps\?vl[page]=\d+&(.+)", RegexOptions.IgnoreCase).Groups[1].ToString();
+            string mapsUrl = Regex.Match(url, @"(http://\w+.gamebanana.com/maps).?", RegexOptions.IgnoreCase).Groups[1].ToString();
+            string listQuery = Regex.Match(url, @"http://\w+.gamebanana.com/maps\?vl[page]=\d+&(.+)", RegexOptions.IgnoreCase).Groups[1].ToString();
             string gm_time = Regex.Match(url, @".+(today)", RegexOptions.IgnoreCase).Groups[1].ToString();
             string gm_time02 = Regex.Match(url, @".+(week)", RegexOptions.IgnoreCase).Groups[1].ToString();
             string gm_time03 = Regex.Match(url, @".+(all)", RegexOptions.IgnoreCase).Groups[1].ToString();
             if (gm_time == "today")
             {
-                url11 = "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=today";
+                listQuery = "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=today";
             }
             else if (gm_time02 == "week")
             {
-                url11 = "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week";
+                listQuery = "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week";
             }
             else if (gm_time03 == "all")
             {
-                url11 = "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=all";
+                listQuery = "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=all";
             }
             else
             {
-                url11 = "mid=SubmissionsList&vl[sort]=desc&vl[order]=id";
+                listQuery = "mid=SubmissionsList&vl[sort]=desc&vl[order]=id";
             }
 
             string[] workshopItemUrlLinks = { };
@@ -137,11 +137,11 @@ namespace WorkshopManager
 
             if (getWorkshopBrowsePagingControls_Int_CurrentPage != 1)
             {
-                getWorkshopBrowsePagingControls_String = "<a class=\"pagebtn\" href=" + url01 + "?vl[page]=" + (getWorkshopBrowsePagingControls_Int_CurrentPage - 1) + "&" + url11 + ">&lt;</a>" + getWorkshopBrowsePagingControls_String;
+                getWorkshopBrowsePagingControls_String = "<a class=\"pagebtn\" href=" + mapsUrl + "?vl[page]=" + (getWorkshopBrowsePagingControls_Int_CurrentPage - 1) + "&" + listQuery + ">&lt;</a>" + getWorkshopBrowsePagingControls_String;
             }
             if (getWorkshopBrowsePagingControls_Int_CurrentPage != getWorkshopBrowsePagingControls_Int_LastPage)
             {
-                getWorkshopBrowsePagingControls_String = getWorkshopBrowsePagingControls_String + "<a class=\"pagebtn\" href=" + url01 + "?vl[page]=" + (getWorkshopBrowsePagingControls_Int_CurrentPage + 1) + "&" + url11 + ">&gt;</a>";
+                getWorkshopBrowsePagingControls_String = getWorkshopBrowsePagingControls_String + "<a class=\"pagebtn\" href=" + mapsUrl + "?vl[page]=" + (getWorkshopBrowsePagingControls_Int_CurrentPage + 1) + "&" + listQuery + ">&gt;</a>";
             }
             getWorkshopBrowsePagingControls_String = getWorkshopBrowsePagingControls_String.Replace("</li>", "").Replace("<li>", "").Replace("<li class=\"InBetweenPages\">", "").Replace("<li class=\"CurrentPage\">", "").Replace("</ul>", "");
 
@@ -200,24 +200,24 @@ namespace WorkshopManager
 
             string doc = itemlist;
 
-            if (url11 == "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=all")
+            if (listQuery == "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=all")
             {
-                doc = doc.Replace("%dayselect_activeday%", "This week").Replace("browseOption notSelected toprated", "browseOption toprated").Replace("%browseOption_url_trend%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week").Replace("<!--%browseOptionImage_p2%-->", "<img class=\"browseOptionImage\" src=\"itemlist_files/filterselect_blue.png\">");
+                doc = doc.Replace("%dayselect_activeday%", "This week").Replace("browseOption notSelected toprated", "browseOption toprated").Replace("%browseOption_url_trend%", mapsUrl + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week").Replace("<!--%browseOptionImage_p2%-->", "<img class=\"browseOptionImage\" src=\"itemlist_files/filterselect_blue.png\">");
             }
-            else if (url11 == "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week")
+            else if (listQuery == "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week")
             {
-                doc = doc.Replace("%dayselect_activeday%", "This week").Replace("browseOption notSelected trend", "browseOption trend").Replace("%browseOption_url_trend%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week").Replace("<!--%browseOptionImage_p1%-->", "<img class=\"browseOptionImage\" src=\"itemlist_files/filterselect_blue.png\">").Replace("<!--%dayselect%--", "").Replace("--%dayselect%-->", "");
+                doc = doc.Replace("%dayselect_activeday%", "This week").Replace("browseOption notSelected trend", "browseOption trend").Replace("%browseOption_url_trend%", mapsUrl + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week").Replace("<!--%browseOptionImage_p1%-->", "<img class=\"browseOptionImage\" src=\"itemlist_files/filterselect_blue.png\">").Replace("<!--%dayselect%--", "").Replace("--%dayselect%-->", "");
             }
-            else if (url11 == "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=today")
+            else if (listQuery == "mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=today")
             {
-                doc = doc.Replace("%dayselect_activeday%", "Today").Replace("browseOption notSelected trend", "browseOption trend").Replace("%browseOption_url_trend%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=today").Replace("<!--%browseOptionImage_p1%-->", "<img class=\"browseOptionImage\" src=\"itemlist_files/filterselect_blue.png\">").Replace("<!--%dayselect%--", "").Replace("--%dayselect%-->", "");
+                doc = doc.Replace("%dayselect_activeday%", "Today").Replace("browseOption notSelected trend", "browseOption trend").Replace("%browseOption_url_trend%", mapsUrl + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=today").Replace("<!--%browseOptionImage_p1%-->", "<img class=\"browseOptionImage\" src=\"itemlist_files/filterselect_blue.png\">").Replace("<!--%dayselect%--", "").Replace("--%dayselect%-->", "");
             }
             else
             {
-                doc = doc.Replace("%dayselect_activeday%", "This week").Replace("browseOption notSelected mostrecent", "browseOption trend").Replace("%browseOption_url_trend%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week").Replace("<!--%browseOptionImage_p3%-->", "<img class=\"browseOptionImage\" src=\"itemlist_files/filterselect_blue.png\">");
+                doc = doc.Replace("%dayselect_activeday%", "This week").Replace("browseOption notSelected mostrecent", "browseOption trend").Replace("%browseOption_url_trend%", mapsUrl + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week").Replace("<!--%browseOptionImage_p3%-->", "<img class=\"browseOptionImage\" src=\"itemlist_files/filterselect_blue.png\">");
             }
 
-            doc = doc.Replace("%browseOption_url_toprated%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=all").Replace("%browseOption_url_mostrecent%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=id").Replace("%dayselect_option_0_url%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=today").Replace("%dayselect_option_1_url%", url01 + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week").Replace("%workshopBrowseRow%", workshopBrowseRowCombined).Replace("%workshopBrowsePagingControls%", getWorkshopBrowsePagingControls_String).Replace("%workshopBrowsePagingInfo%", "Showing 1-" + workshopItemUrlLinks.Length + " of " + (getWorkshopBrowsePagingControls_Int_LastPage * 20) + " entries");
+            doc = doc.Replace("%browseOption_url_toprated%", mapsUrl + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=all").Replace("%browseOption_url_mostrecent%", mapsUrl + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=id").Replace("%dayselect_option_0_url%", mapsUrl + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=today").Replace("%dayselect_option_1_url%", mapsUrl + "?mid=SubmissionsList&vl[sort]=desc&vl[order]=rating&vl[filters][age]=week").Replace("%workshopBrowseRow%", workshopBrowseRowCombined).Replace("%workshopBrowsePagingControls%", getWorkshopBrowsePagingControls_String).Replace("%workshopBrowsePagingInfo%", "Showing 1-" + workshopItemUrlLinks.Length + " of " + (getWorkshopBrowsePagingControls_Int_LastPage * 20) + " entries");
 
             StreamWriter writer = new StreamWriter(Application.StartupPath + @"\appcache\httpcache\workshopItemList_filled.html");
             writer.Write(doc);
